@@ -1,0 +1,174 @@
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Windows;
+using System.IO;
+using System.Net.Http.Headers;
+using System.IO.Compression;
+using System.Runtime.CompilerServices;
+using System.ComponentModel;
+using System.Windows.Controls;
+using System.Windows.Forms;
+using System.Windows.Input;
+
+namespace RenmeVan
+{
+    public partial class DownloadOption1 : Window, INotifyPropertyChanged
+    {
+        private string _statusText;
+
+        public string StatusText
+        {
+            get => _statusText;
+            set
+            {
+                _statusText = value;
+                OnPropertyChanged(nameof(StatusText));
+            }
+        }
+
+        public DownloadOption1()
+        {
+            InitializeComponent();
+            DataContext = this;
+        }
+
+        private async Task<string> GetLatestTag()
+        {
+            StatusText = "Downloading latest release...";
+
+            using var client = new HttpClient();
+            string url = "https://api.github.com/repos/Belmevo/PelbeFen/releases/latest";
+
+            try
+            {
+                string result = await client.GetStringAsync(url);
+                string json = result;
+                return json.Trim();
+            }
+            catch (Exception ex)
+            {
+                throw new Exception("Failed to fetch release data: " + ex.Message, ex);
+            }
+        }
+
+        private async Task Install()
+        {
+            try
+            {
+                string tag = await GetLatestTag();
+                string repo = "Belmevo/PelbeFen";
+
+                string zipPath = Path.Combine(Path.GetTempPath(), "PelbeFen.zip");
+                string finalPath = Path.Combine(FileSystem.GetAbsolutePath("PelbeFen"));
+
+                using (var d = new Downloader((string)App.Session))
+                {
+                    await d.DownloadWithProgressAsync(
+                        $"https://api.github.com/repos/{repo}/zipball/{tag}",
+                        zipPath);
+                }
+
+                using (ZipArchive archive = ZipFile.OpenRead(zipPath))
+                {
+                    foreach (ZipArchiveEntry entry in archive.Entries)
+                    {
+                        string fullPath = Path.Combine(finalPath, entry.FullName);
+                        Directory.CreateDirectory(Path.GetDirectoryName(fullPath)!);
+                        if (string.IsNullOrEmpty(entry.Name))
+                        {
+                            continue;
+                        }
+                        try
+                        {
+                            entry.ExtractToFile(fullPath, true);
+                        }
+                        catch (IOException ex) when (ex.Message.Contains("same file"))
+                        {
+                            return;
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new Exception("Failed to load project' data: " + ex.Message, ex);
+            }
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            Install();
+            MainBorder.MouseLeftButtonDown += MainBorder_MouseLeftButtonDown;
+        }
+
+        private void MainBorder_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (e.ChangedButton == MouseButton.Left) DragMove();
+        }
+
+        private void Downloader_DownloadProgressChanged(object sender, int percent)
+        {
+            StatusText = string.Format("Downloading... {0}%", percent);
+        }
+
+        public class Downloader : IDisposable
+        {
+            private readonly HttpClient _client;
+            public event EventHandler<int>? DownloadProgressChanged;
+
+            public Downloader(string token)
+            {
+                _client = new HttpClient();
+                _client.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("FrostInstaller", "1.0"));
+                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/vnd.github.v3+json"));
+                _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("token", token);
+            }
+
+            public void Dispose()
+            {
+                _client?.Dispose();
+            }
+
+            public async Task DownloadWithProgressAsync(string url, string destinationPath)
+            {
+                using HttpResponseMessage response = await _client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
+                response.EnsureSuccessStatusCode();
+
+                long totalBytes = response.Content.Headers.ContentLength ?? -1L;
+                using Stream responseStream = await response.Content.ReadAsStreamAsync();
+                using FileStream fileStream = new FileStream(destinationPath, FileMode.Create, FileAccess.Write, FileShare.None, 8192, true);
+
+                long totalRead = 0L;
+                byte[] buffer = new byte[8192];
+                bool reading = true;
+                while (reading)
+                {
+                    int bytesRead = await responseStream.ReadAsync(buffer, 0, buffer.Length);
+                    int read = bytesRead;
+                    if (read == 0)
+                    {
+                        reading = false;
+                    }
+                    else
+                    {
+                        await fileStream.WriteAsync(buffer, 0, read);
+                        totalRead += read;
+
+                        if (totalBytes > 0L)
+                        {
+                            int percent = (int)(totalRead * 100L / totalBytes);
+                            DownloadProgressChanged?.Invoke(this, percent);
+                        }
+                    }
+                }
+            }
+        }
+        public event PropertyChangedEventHandler? PropertyChanged;
+
+        protected virtual void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}

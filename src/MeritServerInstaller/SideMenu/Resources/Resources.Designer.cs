@@ -1,0 +1,13 @@
+namespace Properties
+{
+    internal class Resources2
+    {
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal Resources2()
+        {
+        }
+    }
+}
