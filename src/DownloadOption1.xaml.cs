@@ -5,6 +5,7 @@ using System.Windows;
 using System.IO;
 using System.Net.Http.Headers;
 using System.IO.Compression;
+using System.Text.RegularExpressions;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using System.Windows.Controls;
@@ -38,13 +39,14 @@ namespace RenmeVan
             StatusText = "Downloading latest release...";
 
             using var client = new HttpClient();
+            client.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("FrostInstaller", "1.0"));
             string url = "https://api.github.com/repos/Belmevo/PelbeFen/releases/latest";
 
             try
             {
                 string result = await client.GetStringAsync(url);
                 string json = result;
-                return json.Trim();
+                return Regex.Match(json, "\"tag_name\"\\s*:\\s*\"([^\"]+)\"").Groups[1].Value;
             }
             catch (Exception ex)
             {
@@ -64,6 +66,7 @@ namespace RenmeVan
 
                 using (var d = new Downloader((string)App.Session))
                 {
+                    d.DownloadProgressChanged += Downloader_DownloadProgressChanged;
                     await d.DownloadWithProgressAsync(
                         $"https://api.github.com/repos/{repo}/zipball/{tag}",
                         zipPath);
@@ -122,7 +125,10 @@ namespace RenmeVan
                 _client = new HttpClient();
                 _client.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("FrostInstaller", "1.0"));
                 _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/vnd.github.v3+json"));
-                _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("token", token);
+                if (!string.IsNullOrEmpty(token))
+                {
+                    _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("token", token);
+                }
             }
 
             public void Dispose()
