@@ -99,8 +99,8 @@ namespace RenmeVan
 
                 using (var download = new DownloadOption1.Downloader(copyfrom))
                 {
-                    download.progress += Downloader_ProgressChanged;
-                    await download.DownloadFileAsync(downloadUrl, savePath);
+                    download.DownloadProgressChanged += Downloader_ProgressChanged;
+                    await download.DownloadWithProgressAsync(downloadUrl, savePath);
                 }
 
                 StatusText = "UNZIP FILES!";
