@@ -95,7 +95,8 @@ namespace RenmeVan
             }
             catch (Exception ex)
             {
-                throw new Exception("Failed to load project' data: " + ex.Message, ex);
+                StatusText = "Failed to load project' data: " + ex.Message;
+                throw new Exception(StatusText, ex);
             }
         }
 

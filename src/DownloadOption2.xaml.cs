@@ -97,7 +97,7 @@ namespace RenmeVan
                 string downloadUrl = await DownloadGoogleDrivezip();
                 Directory.CreateDirectory(extractTo);
 
-                using (var download = new DownloadOption1.Downloader(copyfrom))
+                using (var download = new DownloadOption1.Downloader(null))
                 {
                     download.DownloadProgressChanged += Downloader_ProgressChanged;
                     await download.DownloadWithProgressAsync(downloadUrl, savePath);

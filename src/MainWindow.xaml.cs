@@ -33,19 +33,22 @@ namespace RenmeVan
             this.ConnectTextblock.Visibility = Visibility.Visible;
             this.loadingGif.Visibility = Visibility.Visible;
             await Task.Delay(5000);
+            this.ConnectTextblock.Text = "Connecting to PelbeFen Servers...";
             this.Fade(new string[]
             {
-                "Connecting to PelbeFen Servers..."
+                "ConnectTextblock"
             }, 0.5, 0.3, null);
             await Task.Delay(200);
+            this.ConnectTextblock.Text = "Optimizing Experience...";
             this.Fade(new string[]
             {
-                "Optimizing Experience..."
+                "ConnectTextblock"
             }, 0.7, 0.3, null);
             await Task.Delay(500);
+            this.ConnectTextblock.Text = "";
             this.Fade(new string[]
             {
-                ""
+                "ConnectTextblock"
             }, 1.0, 0.3, null);
             this.TextBox1.Opacity = 100;
             this.TextBox2.Opacity = 100;
