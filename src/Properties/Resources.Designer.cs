@@ -1,12 +1,12 @@
 namespace Properties
 {
-    internal class Resources2
+    internal class Resources
     {
         private static global::System.Resources.ResourceManager resourceMan;
 
         private static global::System.Globalization.CultureInfo resourceCulture;
 
-        internal Resources2()
+        internal Resources()
         {
         }
     }
