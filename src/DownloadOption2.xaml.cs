@@ -187,7 +187,7 @@ namespace RenmeVan
             selectpathBtn.IsEnabled = enabled;
         }
 
-        private async void Window_Closing(object sender, RoutedEventArgs e)
+        private async void cancelBtn_click(object sender, RoutedEventArgs e)
         {
             UIElementExtensions.Fade(this, new[] { "MainBorder" }, 1.0, 0.3);
             await Task.Delay(200);
