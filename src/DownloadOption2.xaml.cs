@@ -38,7 +38,7 @@ namespace RenmeVan
                 DragMove();
         }
 
-        private void dontBtn_click(object sender, RoutedEventArgs e)
+        private void downloadBtn_click(object sender, RoutedEventArgs e)
         {
             DownloadAndExtract();
         }
@@ -183,7 +183,7 @@ namespace RenmeVan
 
         private void SetButtonsEnabled(bool enabled)
         {
-            dontBtn.IsEnabled = enabled;
+            downloadBtn.IsEnabled = enabled;
             selectpathBtn.IsEnabled = enabled;
         }
 
@@ -197,7 +197,7 @@ namespace RenmeVan
             await Task.Delay(100);
             UIElementExtensions.Fade(this, new[] { "selectpathBtn" }, 0.2, 0.3);
             await Task.Delay(100);
-            UIElementExtensions.Fade(this, new[] { "dontBtn" }, 0.0, 0.3);
+            UIElementExtensions.Fade(this, new[] { "downloadBtn" }, 0.0, 0.3);
             await Task.Delay(100);
             Application.Current.Shutdown();
         }
