@@ -44,8 +44,7 @@ namespace RenmeVan
 
             try
             {
-                string result = await client.GetStringAsync(url);
-                string json = result;
+                string json = await client.GetStringAsync(url);
                 return Regex.Match(json, "\"tag_name\"\\s*:\\s*\"([^\"]+)\"").Groups[1].Value;
             }
             catch (Exception ex)
@@ -62,7 +61,7 @@ namespace RenmeVan
                 string repo = "Belmevo/PelbeFen";
 
                 string zipPath = Path.Combine(Path.GetTempPath(), "PelbeFen.zip");
-                string finalPath = Path.Combine(FileSystem.GetAbsolutePath("PelbeFen"));
+                string finalPath = FileSystem.GetAbsolutePath("PelbeFen");
 
                 using (var d = new Downloader((string)App.Session))
                 {
@@ -151,8 +150,7 @@ namespace RenmeVan
                 bool reading = true;
                 while (reading)
                 {
-                    int bytesRead = await responseStream.ReadAsync(buffer, 0, buffer.Length);
-                    int read = bytesRead;
+                    int read = await responseStream.ReadAsync(buffer, 0, buffer.Length);
                     if (read == 0)
                     {
                         reading = false;
