@@ -71,8 +71,8 @@ namespace RenmeVan
                     @"href=[""']([^""']+)[""']",
                     System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 string downloadHost = "https://drive.usercontent.google.com";
-                System.Text.RegularExpressions.Match href_r = hrefRegex.Match(href);
-                string downloadLink = downloadHost + href_r.Groups[1].Value.Replace("&amp;", "&");
+                System.Text.RegularExpressions.Match hrefMatch = hrefRegex.Match(href);
+                string downloadLink = downloadHost + hrefMatch.Groups[1].Value.Replace("&amp;", "&");
                 return downloadLink;
             }
         }
@@ -89,7 +89,6 @@ namespace RenmeVan
 
             string savePath = Path.Combine(SelectedPath, "PelbeFen-v2.1.0.zip");
             string extractTo = Path.Combine(SelectedPath, "Downloader");
-            string copyfrom = "Downloader/PelbeFen 2.1.0 x64";
             StatusText = "DOWNLOADING FILES...";
 
             try

@@ -59,16 +59,16 @@ namespace RenmeVan
         private async void currentDownloadBtn_MouseDown(object sender, MouseButtonEventArgs e)
         {
             bool dialogResult = WindowsWarningPopup.ShowWarning("Hello! I am Sam Rowe, not an official member of PelbeFen. I was personally hired by PelbeFen to create the next generation installer. I’m very lucky to have this role and I want you to know that I dedicate a lot of my time to this project. Release Date (Pre-Release v1.0.0-pre) is March 2nd, 2025, and released under AGPLv3 Free and Open Source Software (F/OSS). I’m here just to explain that the Installer is possibly the public's very first look at PelbeFen's New V3 Beta, i cant wait for you to experience the Beta!");
-            DownloadOption1 downloadOption1_0 = new DownloadOption1();
-            downloadOption1_0.Show();
+            DownloadOption1 downloadOption1 = new DownloadOption1();
+            downloadOption1.Show();
             base.Close();
         }
 
         private async void customDownloadBtn_MouseDown(object sender, MouseButtonEventArgs e)
         {
             bool dialogResult = WindowsWarningPopup.ShowWarning("Hello! I am Sam Rowe, not an official member of PelbeFen. I was personally hired by PelbeFen to create the next generation installer. I’m very lucky to have this role and I want you to know that I dedicate a lot of my time to this project. Release Date (Pre-Release v1.0.0-pre) is March 2nd, 2025, and released under AGPLv3 Free and Open Source Software (F/OSS). I’m here just to explain that the Installer is possibly the public's very first look at PelbeFen's New V3 Beta, i cant wait for you to experience the Beta!");
-            DownloadOption2 downloadOption2_0 = new DownloadOption2();
-            downloadOption2_0.Show();
+            DownloadOption2 downloadOption2 = new DownloadOption2();
+            downloadOption2.Show();
             base.Close();
         }
 
